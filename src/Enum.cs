@@ -1,0 +1,25 @@
+using System;
+
+namespace Engine
+{
+    #region AI Enum
+    /// <summary>
+    /// The member order fixes the underlying values 0 and 1, and stored numbers depend on it.
+    /// </summary>
+    public enum DataType
+    {
+        Hexa,
+        Base64
+    }
+
+    /// <summary>
+    /// The underlying values follow the declaration order, starting at 0.
+    /// </summary>
+    public enum DrawingType
+    {
+        CNText,
+        ENText,
+        Circle
+    }
+    #endregion
+}
