@@ -113,19 +113,18 @@ namespace Engine
         }
 
         /// <summary>
-        /// Offsets come from today's weekday, not from the weekday of lastWeek, so the result is a
-        /// Sunday to Saturday week only when lastWeek falls on the same weekday as today.
+        /// The Sunday to Saturday week that holds lastWeek.
         /// </summary>
         public static DateTime GetLastWeek(DateTime lastWeek, bool isStart)
         {
             if (isStart)
             {
-                DateTime startDate = lastWeek.AddDays(GetDistanceFirstDay2(DateTime.UtcNow.DayOfWeek));
+                DateTime startDate = lastWeek.AddDays(GetDistanceFirstDay2(lastWeek.DayOfWeek));
                 return new DateTime(startDate.Year, startDate.Month, startDate.Day, 0, 0, 0, 0);
             }
             else
             {
-                DateTime endDate = lastWeek.AddDays(GetDistanceLastDay2(DateTime.UtcNow.DayOfWeek));
+                DateTime endDate = lastWeek.AddDays(GetDistanceLastDay2(lastWeek.DayOfWeek));
                 return new DateTime(endDate.Year, endDate.Month, endDate.Day, 23, 59, 59, 999);
             }
         }
@@ -348,9 +347,7 @@ namespace Engine
             string[] dates = dateRange.Split(separator);
             if (dates.Length == 2)
             {
-                // The start part gets "00:00:00" appended without a space, so it must already end
-                // with one to parse.
-                startDate = ConvertDateTime(dates[0] + "00:00:00");
+                startDate = ConvertDateTime(dates[0] + " 00:00:00");
                 endDate = ConvertDateTime(dates[1] + " 23:59:59.999");
             }
             else
@@ -407,9 +404,8 @@ namespace Engine
 
         public static Int64 SetNewTimeSpan(DateTime setTime)
         {
-            // Integer division truncates before rounding, so rounding has no effect; e.g.
-            // 12,345,678 ticks gives 12,345.
-            return Convert.ToInt64(Math.Round(Convert.ToDecimal(setTime.Ticks / 1000), MidpointRounding.AwayFromZero));
+            // Ticks in thousands, rounded half away from zero; e.g. 1,999 ticks gives 2.
+            return Convert.ToInt64(Math.Round(Convert.ToDecimal(setTime.Ticks) / 1000, MidpointRounding.AwayFromZero));
         }
 
     }

@@ -11,15 +11,5 @@ namespace Engine
         Hexa,
         Base64
     }
-
-    /// <summary>
-    /// The underlying values follow the declaration order, starting at 0.
-    /// </summary>
-    public enum DrawingType
-    {
-        CNText,
-        ENText,
-        Circle
-    }
     #endregion
 }

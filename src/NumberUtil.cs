@@ -101,7 +101,7 @@ namespace Engine
         }
 
         /// <summary>
-        /// Values with two or fewer fraction digits come back unchanged. Longer ones are floored at
+        /// Values with decimals or fewer fraction digits come back unchanged. Longer ones are floored at
         /// the given number of places. The check looks for '.' in the text, so a culture that uses
         /// a comma decimal returns at the first check.
         /// </summary>
@@ -112,7 +112,7 @@ namespace Engine
                 return d;
             }
 
-            if (d.ToString().Split(".")[1].Length <= 2)
+            if (d.ToString().Split(".")[1].Length <= decimals)
             {
                 return d;
             }

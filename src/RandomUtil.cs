@@ -7,9 +7,8 @@ namespace Engine
         #region Random
         public static bool TrueOrFalse(double percentage)
         {
-            // The draw is a whole number from 0 to 99 after integer division. A percentage of 25
-            // is true 25% of the time; 25.5 also admits 25, giving 26%.
-            return (RandomNumberGenerator.GetInt32(10000) / 100) < percentage;
+            // The draw runs from 0 to 99.99 in steps of 0.01, so 25.5 is true 25.5% of the time.
+            return (RandomNumberGenerator.GetInt32(10000) / 100d) < percentage;
         }
         #endregion
     }

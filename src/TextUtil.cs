@@ -24,7 +24,7 @@ namespace Engine
         }
 
         /// <summary>
-        /// Yields "{0},{1},{2}" for 3 and "" for 0.
+        /// Yields "{0},{1},{2}" for 3 with the default separator and "" for 0.
         /// </summary>
         public static string GenerateStringFormatParam(int paramCount, string separator = ",")
         {
@@ -32,7 +32,7 @@ namespace Engine
 
             for (int i = 0; i < paramCount; i++)
             {
-                str += str == "" ? "{" + i.ToString() + "}" : "," + "{" + i.ToString() + "}";
+                str += str == "" ? "{" + i.ToString() + "}" : separator + "{" + i.ToString() + "}";
             }
 
             return str;
