@@ -10,31 +10,14 @@ using Xunit;
 
 namespace Engine.Tests
 {
-    public class HttpTests : IDisposable
+    public class HttpTests
     {
         private record Request(string Method, string Url, string Body, string? Accept, string? Authorization, string? ContentType);
-
-        private readonly HttpListener listener = new();
-        private readonly string baseUrl;
-
-        public HttpTests()
-        {
-            TcpListener probe = new(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            baseUrl = $"http://127.0.0.1:{port}/";
-            listener.Prefixes.Add(baseUrl);
-            listener.Start();
-        }
-
-        public void Dispose() => listener.Close();
 
         /// <summary>
         /// Sends the call and returns what the server received, once it has answered 200.
         /// </summary>
-        private async Task<Request> Receive(Func<Task<HttpResponseMessage>> send)
+        private static async Task<Request> Receive(HttpListener listener, Func<Task<HttpResponseMessage>> send)
         {
             Task<HttpResponseMessage> sending = send();
             HttpListenerContext context = await listener.GetContextAsync();
@@ -50,24 +33,33 @@ namespace Engine.Tests
         [Fact]
         public async Task RestCallsSendMethodPathBodyAndHeaders()
         {
+            TcpListener probe = new(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string baseUrl = $"http://127.0.0.1:{port}/";
+            using HttpListener listener = new();
+            listener.Prefixes.Add(baseUrl);
+            listener.Start();
+
             MultipartFormDataContent form = new() { { new StringContent("v1"), "k1" } };
-            Request post = await Receive(() => HttpUtil.SendPostFormAsync(baseUrl, "api/form", form, "t0k"));
+            Request post = await Receive(listener, () => HttpUtil.SendPostFormAsync(baseUrl, "api/form", form, "t0k"));
             Assert.Equal(("POST", "/api/form", null, "Bearer t0k"), (post.Method, post.Url, post.Accept, post.Authorization));
             Assert.StartsWith("multipart/form-data", post.ContentType);
             Assert.Contains("name=k1", post.Body);
             Assert.Contains("v1", post.Body);
 
-            Request json = await Receive(() => HttpUtil.SendPostJsonAsync(baseUrl, "api/items", "{\"a\":1}", "t0k"));
+            Request json = await Receive(listener, () => HttpUtil.SendPostJsonAsync(baseUrl, "api/items", "{\"a\":1}", "t0k"));
             Assert.Equal(("POST", "/api/items", "{\"a\":1}", "application/json", "Bearer t0k"), (json.Method, json.Url, json.Body, json.Accept, json.Authorization));
             Assert.StartsWith("application/json", json.ContentType);
 
-            Request get = await Receive(() => HttpUtil.SendGetJsonAsync(baseUrl, "api/items", new { A = 1, B = (string?)null, C = "x y" }));
+            Request get = await Receive(listener, () => HttpUtil.SendGetJsonAsync(baseUrl, "api/items", new { A = 1, B = (string?)null, C = "x y" }));
             Assert.Equal(("GET", "/api/items?A=1&C=x+y", "application/json", null), (get.Method, get.Url, get.Accept, get.Authorization));
 
-            Request put = await Receive(() => HttpUtil.SendPutJsonAsync(baseUrl, "api/items/1", "{\"a\":2}", "t0k"));
+            Request put = await Receive(listener, () => HttpUtil.SendPutJsonAsync(baseUrl, "api/items/1", "{\"a\":2}", "t0k"));
             Assert.Equal(("PUT", "/api/items/1", "{\"a\":2}", "application/json", "Bearer t0k"), (put.Method, put.Url, put.Body, put.Accept, put.Authorization));
 
-            Request delete = await Receive(() => HttpUtil.SendDeleteJsonAsync(baseUrl, "api/items", new { Id = 1 }, ""));
+            Request delete = await Receive(listener, () => HttpUtil.SendDeleteJsonAsync(baseUrl, "api/items", new { Id = 1 }, ""));
             Assert.Equal(("DELETE", "/api/items?Id=1", "", "application/json", null), (delete.Method, delete.Url, delete.Body, delete.Accept, delete.Authorization));
         }
 
