@@ -19,7 +19,7 @@ namespace Engine
             // bash -c. Other characters reach bash unchanged.
             string escapedArgs = cmd.Replace("\"", "\\\"");
 
-            Process? process = new()
+            using Process? process = new()
             {
                 StartInfo = new ProcessStartInfo
                 {

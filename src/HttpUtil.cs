@@ -32,7 +32,7 @@ namespace Engine
 
         public static async Task<HttpResponseMessage> SendPostFormAsync(string baseurl, string url, MultipartContent model, string token = "")
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
             // Accept is cleared and left empty here, while the JSON senders add application/json.
             httpClient.DefaultRequestHeaders.Accept.Clear();
@@ -49,7 +49,7 @@ namespace Engine
 
         public static async Task<HttpResponseMessage> SendPostJsonAsync(string baseurl, string url, string model, string token = "")
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -68,7 +68,7 @@ namespace Engine
 
         public static async Task<HttpResponseMessage> SendGetJsonAsync(string baseurl, string url, object model = null, string token = "")
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -86,7 +86,7 @@ namespace Engine
 
         public static async Task<HttpResponseMessage> SendPutJsonAsync(string baseurl, string url, string model, string token = "")
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -103,7 +103,7 @@ namespace Engine
 
         public static async Task<HttpResponseMessage> SendDeleteJsonAsync(string baseurl, string url, object model = null, string token = "")
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Engine;
@@ -61,6 +62,9 @@ namespace Engine.Tests
 
             Request delete = await Receive(listener, () => HttpUtil.SendDeleteJsonAsync(baseUrl, "api/items", new { Id = 1 }, ""));
             Assert.Equal(("DELETE", "/api/items?Id=1", "", "application/json", null), (delete.Method, delete.Url, delete.Body, delete.Accept, delete.Authorization));
+
+            // Each call disposes its client, so no connection to the server stays open.
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
         }
 
         [Fact]
