@@ -86,9 +86,9 @@ namespace Engine
                         {
                             // The column width uses integer division, so 121 px and 4 characters
                             // give 30 px columns and the last pixel column stays empty.
-                            int segementWidth = img.Width / customImageProcessor.Text.Length;
+                            int segmentWidth = img.Width / customImageProcessor.Text.Length;
                             //以短邊長度切成正方形
-                            int miniLen = Math.Min(segementWidth, img.Height);
+                            int miniLen = Math.Min(segmentWidth, img.Height);
                             // Sizes run from 60% to just under 95% of the square, since the upper
                             // bound of GetInt32 is exclusive. For example, 30 gives 18..27. If
                             // miniLen is so small that both sizes are equal, GetInt32 throws.
@@ -97,28 +97,28 @@ namespace Engine
                             //顯示文字
                             for (int i = 0; i < customImageProcessor.Text.Length; i++)
                             {
-                                using Image<Rgba32> img2 = new(miniLen, miniLen);
+                                using Image<Rgba32> charImage = new(miniLen, miniLen);
                                 // 创建字体
                                 Font font = new(customImageProcessor.Font, RandomNumberGenerator.GetInt32(miniFontSize, maxFontSize));
                                 // The square is centred on ContainerHeight rather than the image
                                 // height, so the two must agree for the text to sit in the middle.
-                                Point point = new(i * segementWidth
-                                    , (customImageProcessor.ContainerHeight - img2.Height) / 2);
+                                Point point = new(i * segmentWidth
+                                    , (customImageProcessor.ContainerHeight - charImage.Height) / 2);
 
-                                TextOptions textGraphicsOptions = new(font)
+                                TextOptions textOptions = new(font)
                                 {
                                     HorizontalAlignment = HorizontalAlignment.Left,
                                     VerticalAlignment = VerticalAlignment.Top
                                 };
 
                                 // 在单个字符的图像上绘制文本
-                                img2.Mutate(ctx => ctx.DrawText(textGraphicsOptions
+                                charImage.Mutate(ctx => ctx.DrawText(textOptions
                                     , customImageProcessor.Text[i].ToString()
                                     , customImageProcessor.Color.Value).Rotate(RandomNumberGenerator.GetInt32(-45, 45)));
                                 // Each character is rotated on its own square first, from -45 to
                                 // 44 degrees, so characters turn independently before being pasted
                                 // at full opacity.
-                                img.Mutate(ctx => ctx.DrawImage(img2, point, 1));
+                                img.Mutate(ctx => ctx.DrawImage(charImage, point, 1));
                             }
                         }
                         break;
@@ -127,9 +127,9 @@ namespace Engine
                         if (customImageProcessor.Text != null && !String.IsNullOrEmpty(customImageProcessor.Text))
                         {
                             // 欄位寬度
-                            int segementWidth = img.Width / customImageProcessor.Text.Length;
+                            int segmentWidth = img.Width / customImageProcessor.Text.Length;
                             //以短邊長度切成正方形
-                            int miniLen = Math.Min(segementWidth, img.Height);
+                            int miniLen = Math.Min(segmentWidth, img.Height);
                             // English glyphs are 90% to under 122% of the square, so they may be
                             // larger than it. For example, 30 gives 27..35.
                             int miniFontSize = (int)(miniLen * 0.9);
@@ -141,7 +141,7 @@ namespace Engine
                             //顯示文字
                             for (int i = 0; i < customImageProcessor.Text.Length; i++)
                             {
-                                using Image<Rgba32> img2 = new(miniLen, miniLen);
+                                using Image<Rgba32> charImage = new(miniLen, miniLen);
                                 // 创建字体
                                 Font font = new(
                                     customImageProcessor.Fonts[RandomNumberGenerator.GetInt32(0, customImageProcessor.Fonts.Length)]
@@ -150,23 +150,23 @@ namespace Engine
                                 // Compared with the Chinese layout, this is shifted 2 px right and
                                 // 14 px up. With height 40 and a 30 px square, y = 5 - 14 = -9, so
                                 // the top is cut off.
-                                Point point = new(i * segementWidth + 2, (customImageProcessor.ContainerHeight - img2.Height) / 2 - 14);
+                                Point point = new(i * segmentWidth + 2, (customImageProcessor.ContainerHeight - charImage.Height) / 2 - 14);
 
                                 // ColorHex and Fonts must each hold at least one entry, because
                                 // GetInt32(0, 0) throws. Each entry must be a hex string that
                                 // Rgba32.ParseHex accepts.
                                 string colorHex = customImageProcessor.ColorHex[RandomNumberGenerator.GetInt32(0, customImageProcessor.ColorHex.Length)];
                                 //创建文字选项
-                                TextOptions textGraphicsOptions = new(font)
+                                TextOptions textOptions = new(font)
                                 {
                                     HorizontalAlignment = HorizontalAlignment.Left,
                                     VerticalAlignment = VerticalAlignment.Top
                                 };
 
                                 // 在单个字符的图像上绘制文本
-                                img2.Mutate(ctx => ctx.DrawText(textGraphicsOptions, customImageProcessor.Text[i].ToString()
+                                charImage.Mutate(ctx => ctx.DrawText(textOptions, customImageProcessor.Text[i].ToString()
                                     , Rgba32.ParseHex(colorHex)).Rotate(RandomNumberGenerator.GetInt32(-45, 45)));
-                                img.Mutate(ctx => ctx.DrawImage(img2, point, 1));
+                                img.Mutate(ctx => ctx.DrawImage(charImage, point, 1));
                             }
                         }
                         break;
@@ -184,16 +184,16 @@ namespace Engine
                             {
                                 // The spacing uses MiniR + MaxR, not the radii actually drawn.
                                 // MiniR 5 and MaxR 15 keep centres at least 20 apart.
-                                PointF circlecenter = customImageProcessor.CanOverlap
+                                PointF circleCenter = customImageProcessor.CanOverlap
                                     ? new PointF(RandomNumberGenerator.GetInt32(0, customImageProcessor.ContainerWidth)
                                         , RandomNumberGenerator.GetInt32(0, customImageProcessor.ContainerHeight))
-                                    : getCirclePoginF(customImageProcessor.ContainerWidth, customImageProcessor.ContainerHeight
+                                    : GetCircleCenter(customImageProcessor.ContainerWidth, customImageProcessor.ContainerHeight
                                         , customImageProcessor.MiniR + customImageProcessor.MaxR
                                         , ref list);
                                 // The radius runs from MiniR to MaxR - 1, so MiniR must be less
                                 // than MaxR. Centres may lie on the edge, so circles can be
                                 // clipped.
-                                ep = new EllipsePolygon(circlecenter, RandomNumberGenerator.GetInt32(customImageProcessor.MiniR, customImageProcessor.MaxR));
+                                ep = new EllipsePolygon(circleCenter, RandomNumberGenerator.GetInt32(customImageProcessor.MiniR, customImageProcessor.MaxR));
 
                                 // Pen width is 94..144 / 100, that is 0.94 to 1.44 px.
                                 img.Mutate(ctx => ctx.Draw(customImageProcessor.Color.Value, (float)(RandomNumberGenerator.GetInt32(94, 145) / 100d), ep.Clip()));
@@ -210,23 +210,23 @@ namespace Engine
             /// <param name="lapR"></param>
             /// <param name="list"></param>
             /// <returns></returns>
-            private static PointF getCirclePoginF(int containerWidth, int containerHeight, double lapR, ref List<PointF> list)
+            private static PointF GetCircleCenter(int containerWidth, int containerHeight, double lapR, ref List<PointF> list)
             {
-                PointF circlecenter = new();
+                PointF circleCenter = new();
                 // The post-decrement allows 11 tries in all. Once every try fails, loopMax ends at
                 // -1.
                 int loopMax = 10;
                 do
                 {
-                    circlecenter.X = RandomNumberGenerator.GetInt32(0, containerWidth);
-                    circlecenter.Y = RandomNumberGenerator.GetInt32(0, containerHeight);
+                    circleCenter.X = RandomNumberGenerator.GetInt32(0, containerWidth);
+                    circleCenter.Y = RandomNumberGenerator.GetInt32(0, containerHeight);
                     // With an empty list the first candidate is always accepted.
                     bool isLapR = false;
                     foreach (PointF item in list)
                     {
                         isLapR = false;
                         //計算兩圓心距離是否小於兩圓半徑總合
-                        var distance = Math.Sqrt(Math.Pow(item.X - circlecenter.X, 2) + Math.Pow(item.Y - circlecenter.Y, 2));
+                        var distance = Math.Sqrt(Math.Pow(item.X - circleCenter.X, 2) + Math.Pow(item.Y - circleCenter.Y, 2));
                         // The check is strict, so a distance exactly equal to lapR is accepted.
                         if (distance < lapR)
                         {
@@ -237,7 +237,7 @@ namespace Engine
 
                     if (!isLapR)
                     {
-                        list.Add(circlecenter);
+                        list.Add(circleCenter);
 
                         break;
                     }
@@ -247,9 +247,9 @@ namespace Engine
                 {
                     // If no spaced centre is found, the last candidate is kept anyway, so the
                     // caller always gets a circle even if it overlaps.
-                    list.Add(circlecenter);
+                    list.Add(circleCenter);
                 }
-                return circlecenter;
+                return circleCenter;
             }
         }
     }

@@ -61,7 +61,7 @@ namespace Engine
             return groupName.Split(splitIcon);
         }
 
-        private static string replaceComma(string words)
+        private static string RemoveQuotes(string words)
         {
             return words.Replace("\"", "");
         }
@@ -79,7 +79,7 @@ namespace Engine
                 {
                     if (i == 0)
                     {
-                        category = replaceComma(tokenizing[0].Trim());
+                        category = RemoveQuotes(tokenizing[0].Trim());
                     }
                     else
                     {
@@ -94,7 +94,7 @@ namespace Engine
 
                             // Quotes and '}' are removed from the stored key and value.
                             if (keyAndValue.Length >= 2)
-                                langList.Add(new Tuple<string, string, string, string>(language, category, replaceComma(keyAndValue[0].Trim()), replaceComma(keyAndValue[1].Replace("}", "").Trim())));
+                                langList.Add(new Tuple<string, string, string, string>(language, category, RemoveQuotes(keyAndValue[0].Trim()), RemoveQuotes(keyAndValue[1].Replace("}", "").Trim())));
                         }
                     }
                 }
