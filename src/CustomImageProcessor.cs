@@ -82,7 +82,7 @@ namespace Engine
                     // Null or empty Text draws nothing.
                     case DrawingType.CNText:
                         // 绘制中文验证码
-                        if (customImageProcessor.Text != null && !String.IsNullOrEmpty(customImageProcessor.Text))
+                        if (!String.IsNullOrEmpty(customImageProcessor.Text))
                         {
                             // The column width uses integer division, so 121 px and 4 characters
                             // give 30 px columns and the last pixel column stays empty.
@@ -124,7 +124,7 @@ namespace Engine
                         break;
                     case DrawingType.ENText:
                         // 绘制英文验证码
-                        if (customImageProcessor.Text != null && !String.IsNullOrEmpty(customImageProcessor.Text))
+                        if (!String.IsNullOrEmpty(customImageProcessor.Text))
                         {
                             // 欄位寬度
                             int segmentWidth = img.Width / customImageProcessor.Text.Length;

@@ -10,8 +10,7 @@ namespace Engine
         /// </summary>
         public static long toUnixTimeStamp(this DateTime dateTime)
         {
-            var utcDate = new DateTimeOffset(dateTime);
-            return utcDate.ToUnixTimeMilliseconds();
+            return new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
         }
     }
 }

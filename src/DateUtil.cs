@@ -376,7 +376,7 @@ namespace Engine
 
                 return res.TotalMinutes < validTime;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -395,7 +395,7 @@ namespace Engine
 
                 return res.TotalMinutes < validTime;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }

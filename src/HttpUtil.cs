@@ -23,10 +23,7 @@ namespace Engine
         /// </summary>
         public static string GetIPAddress(HttpContext httpContext)
         {
-            var ipAddress = httpContext.Connection.RemoteIpAddress;
-            string ip = ipAddress.ToString();
-
-            return ip;
+            return httpContext.Connection.RemoteIpAddress.ToString();
         }
         #endregion
 

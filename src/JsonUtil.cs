@@ -9,14 +9,12 @@ namespace Engine
     {
         private static JsonModel CompileModel(object viewModel, object dbModel, string content)
         {
-            JsonModel model = new JsonModel()
+            return new JsonModel()
             {
                 ViewModel = viewModel,
                 DBModel = dbModel,
                 Content = content
             };
-
-            return model;
         }
 
         public static string SerializeJsonString(object viewModel, object dbModel, string content)

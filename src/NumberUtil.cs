@@ -182,9 +182,7 @@ namespace Engine
                 number %= 100;
             }
 
-            words = SmallNumberToWord(number, words);
-
-            return words;
+            return SmallNumberToWord(number, words);
         }
 
         /// <summary>

@@ -112,17 +112,13 @@ namespace Engine
         public static string LeadZeroPrefix(int runningNo, int leadZero)
         {
             // D pads with zeros, e.g. 7 with 4 gives "0007". Longer numbers are not cut.
-            string strRunningNo = runningNo.ToString("D" + leadZero.ToString());
-
-            return strRunningNo;
+            return runningNo.ToString("D" + leadZero.ToString());
         }
 
         public static string LeadZeroPrefixHex(int runningNo, int leadZero)
         {
             // Uppercase hex, e.g. 255 with 4 gives "00FF".
-            string strRunningNo = runningNo.ToString("X" + leadZero.ToString());
-
-            return strRunningNo;
+            return runningNo.ToString("X" + leadZero.ToString());
         }
 
         public static string CutText(string value, int length)
@@ -132,9 +128,7 @@ namespace Engine
             if (length > value.Length)
                 length = value.Length;
 
-            value = value.Substring(0, length);
-
-            return value;
+            return value.Substring(0, length);
         }
     }
 }
